@@ -81,7 +81,12 @@ public class NORNEVOPlatformService : MonoBehaviour
 
     public void GoogleLogin(Action onEndCall = null)
     {
-        onEndCall?.Invoke();
+        Init();
+        Login((success, message) =>
+        {
+            bLoginPass = success;
+            onEndCall?.Invoke();
+        });
     }
 
     void Login(Action<bool, string> onResult = null)
