@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DG.Tweening;
-using MNLocalization;
 using Spine;
 using Spine.Unity;
 using UnityEngine;

@@ -205,6 +205,6 @@ public class CharSniper : CharCharacter
         // Faces along the vector from the target to the laser origin.
         _redLaser.transform.rotation = Quaternion.LookRotation(Vector3.Normalize(_redLaser.transform.position - _enemyCheckTarget.transform.position));
         var distance = Vector3.Distance(_redLaser.transform.position, _enemyCheckTarget.transform.position);
-        _redLaser.transform.localScale.Set(distance,1,1);
+        _redLaser.transform.localScale = new Vector3(distance, 1, 1);
     }
 }

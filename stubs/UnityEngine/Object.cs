@@ -64,6 +64,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
+            if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             if (original is GameObject go && go._prefab.HasValue)
                 return (T)(Object)Prefabs.Build(go.name, go._prefab.Value);
             throw new NotSupportedException("only placeholder prefabs from Resources can be instantiated here");

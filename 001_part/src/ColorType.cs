@@ -1,0 +1,6 @@
+public enum ColorType
+{
+    Slow,
+    Intoxication,
+    Haste,
+}

@@ -1,0 +1,5 @@
+public enum eCCEffectType
+{
+    None,
+    TornadoMoveLock,
+}

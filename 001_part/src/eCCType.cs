@@ -1,0 +1,19 @@
+public enum eCCType
+{
+    Slow,
+    SlowAttack,
+    Haste,
+    Dot,
+    DotHeal,
+    Bleeding,
+    Intoxication,
+    BurningBuilding,
+    Stun,
+    KnockBack,
+    AirBorne,
+    MoveLock,
+    BlackHole,
+    Pig,
+    OneProtect,
+    Seduction,
+}

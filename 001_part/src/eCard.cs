@@ -1,0 +1,9 @@
+public enum eCard
+{
+    BoneDragon,
+    SkeletonWarrior,
+    Sniper,
+    Spearman,
+    Succubus,
+    TaurenSlayer,
+}

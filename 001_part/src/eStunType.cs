@@ -1,0 +1,6 @@
+public enum eStunType
+{
+    Lightning,
+    Star,
+    Freezing,
+}

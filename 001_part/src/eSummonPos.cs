@@ -1,0 +1,6 @@
+public enum eSummonPos
+{
+    Ground,
+    Flying,
+    All,
+}

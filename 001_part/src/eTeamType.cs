@@ -1,0 +1,6 @@
+public enum eTeamType
+{
+    None,
+    My,
+    Enemy,
+}

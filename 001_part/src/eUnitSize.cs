@@ -1,0 +1,6 @@
+public enum eUnitSize
+{
+    Small,
+    Middle,
+    Large,
+}

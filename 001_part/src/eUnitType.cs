@@ -1,0 +1,6 @@
+public enum eUnitType
+{
+    Unit,
+    Object,
+    Strongpoint,
+}
