@@ -9,7 +9,7 @@ namespace GooglePlayGames.BasicApi
 {
     public class PlayGamesClientConfiguration
     {
-        public readonly bool savedGamesEnabled;
+        internal readonly bool savedGamesEnabled;
         private PlayGamesClientConfiguration(bool savedGames) { savedGamesEnabled = savedGames; }
 
         public class Builder
@@ -32,7 +32,7 @@ namespace GooglePlayGames
 
         public static bool DebugLogEnabled { get; set; }
         public static PlayGamesPlatform Instance { get { return _instance ?? (_instance = new PlayGamesPlatform()); } }
-        public PlayGamesClientConfiguration Configuration { get; private set; }
+        internal PlayGamesClientConfiguration Configuration { get; private set; }
 
         public static void InitializeInstance(PlayGamesClientConfiguration configuration) { Instance.Configuration = configuration; }
 

@@ -9,7 +9,7 @@ namespace MovementEffects
     public class Timing : MonoBehaviour
     {
         public const float WaitForOneFrame = float.NegativeInfinity;
-        public static float LocalTime { get { return Time.time; } }
+        private static float LocalTime { get { return Time.time; } }
         public static float DeltaTime { get { return Time.deltaTime; } }
         public static float WaitForSeconds(float waitTime) { return LocalTime + waitTime; }
 

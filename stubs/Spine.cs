@@ -36,7 +36,7 @@ namespace Spine
 
         public string Name { get; }
         public ExposedList<Timeline> Timelines { get; }
-        public float Duration { get; set; }
+        public float Duration { get; }
     }
 
     public class SkeletonData
@@ -50,7 +50,7 @@ namespace Spine
             return null;
         }
 
-        public static SkeletonData Parse(string json)
+        internal static SkeletonData Parse(string json)
         {
             SkeletonData data = new SkeletonData();
             using JsonDocument document = JsonDocument.Parse(json);
@@ -71,14 +71,14 @@ namespace Spine
     {
         public Skeleton(SkeletonData data) { Data = data; }
         public SkeletonData Data { get; }
-        public float R = 1f, G = 1f, B = 1f, A = 1f;
+        internal float R = 1f, G = 1f, B = 1f, A = 1f;
     }
 
     public class TrackEntry
     {
         public Animation Animation { get; internal set; }
-        public bool Loop { get; internal set; }
-        public float TrackTime { get; internal set; }
+        internal bool Loop { get; set; }
+        internal float TrackTime { get; set; }
         internal float _nextComplete;
     }
 
