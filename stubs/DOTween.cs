@@ -118,10 +118,11 @@ namespace DG.Tweening
                 if (!t._active) continue;
                 t._elapsed += deltaTime;
                 t.Apply(Mathf.Min(t._elapsed, t.Duration));
-                if (!t._active || t._elapsed < t.Duration) continue;
+                if (t._active && t._elapsed < t.Duration) continue;
+                bool completed = t._active;
                 t._active = false;
                 _tweens.Remove(t);
-                t._onComplete?.Invoke();
+                if (completed) t._onComplete?.Invoke();
             }
         }
     }
