@@ -93,6 +93,22 @@ namespace DG.Tweening
             return killed;
         }
 
+        /// <summary>Sends tweens with this id to their end; a sequence's callbacks fire only withCallbacks.</summary>
+        public static int Complete(object targetOrId, bool withCallbacks = false)
+        {
+            int completed = 0;
+            foreach (Tween t in _tweens.ToArray())
+            {
+                if (!t._active || !Equals(t._id, targetOrId)) continue;
+                if (withCallbacks || !(t is Sequence)) t.Apply(t.Duration);
+                t._active = false;
+                _tweens.Remove(t);
+                t._onComplete?.Invoke();
+                completed++;
+            }
+            return completed;
+        }
+
         public static bool IsTweening(object targetOrId)
         {
             foreach (Tween t in _tweens)

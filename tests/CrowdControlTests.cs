@@ -93,7 +93,7 @@ public class CrowdControlTests
         BattleScene.Run(1f);
         Assert.Equal(800, unit._myStats.hp);
         BattleScene.Run(1f);
-        Assert.Equal(1000, unit._myStats.hp);
+        Assert.Equal(1000, unit._beforeHp);
     }
 
     [Fact]
@@ -260,7 +260,10 @@ public class CrowdControlTests
         card.SkPer1 = 100f;
         CharSuccubus succubus = Units.Spawn<CharSuccubus>(eTeamType.Enemy, 50f, card);
         CharSpearman unit = Standing(0f);
-        unit._ccSkill.AddCC(new CCData { _type = eCCType.Seduction, _time = 10f, _sender = succubus });
+        unit._myStats.attack = 100;
+        unit._ccSkill.AddCC(new CCData { _type = eCCType.Seduction, _time = 10f, _value = 0.5f, _value2 = 0.5f, _sender = succubus });
+        unit._ccSkill.AddCC(new CCData { _type = eCCType.Haste, _time = 10f, _value = 0.5f, _value2 = 0.5f });
+        unit._ccSkill.AddCC(new CCData { _type = eCCType.Intoxication, _time = 10f, _value2 = 0.2f });
         unit._ccSkill.AddCC(new CCData { _type = eCCType.Slow, _time = 10f, _value = 0.3f, _sender = succubus });
         unit._ccSkill.AddCC(new CCData { _type = eCCType.SlowAttack, _time = 10f, _value = 0.3f });
         unit._ccSkill.AddCC(new CCData { _type = eCCType.Dot, _time = 10f, _value = 1f });
@@ -278,6 +281,11 @@ public class CrowdControlTests
         Assert.Null(unit._ccSkill._slowData);
         Assert.Null(unit._ccSkill._dotData);
         Assert.Null(unit._ccSkill._seductionData);
+        Assert.Equal(eTeamType.My, unit._teamType);
+        Assert.Contains(unit, MNBattle.instance._myList);
+        Assert.DoesNotContain(unit, MNBattle.instance._enemyList);
+        Assert.Equal(100, unit._myStats.attack);
+        Assert.Equal(1000, unit._beforeHp);
         int hp = unit._myStats.hp;
         BattleScene.Run(1.5f);
         Assert.Equal(hp, unit._myStats.hp);

@@ -80,7 +80,8 @@ public class CharSkillCC : MonoBehaviour
 		if(ccData._type == eCCType.OneProtect)
 		{
 			DOTween.Kill("OneProtect" + this.GetInstanceID());
-			DOTween.Kill("OneProtectDestroyEff" + this.GetInstanceID());
+			// A broken shield still waiting to go back to the pool goes back now.
+			DOTween.Complete("OneProtectDestroyEff" + this.GetInstanceID(), true);
 		
 			// The pool key is "FX_" + _effName + "_Shield_Loop". OffOneProtect rebuilds the same
 			// key to return the object.
@@ -598,14 +599,15 @@ public class CharSkillCC : MonoBehaviour
 	}
 
 
+	private float _intoxicationVal2;
 	private IEnumerator<float> Intoxicate()
 	{
 		_charCharacter.SetSpineColor(MNColor.instance.GetColor(ColorType.Intoxication));		
-		// The move-speed penalty is saved in val2, because the data object may be swapped for
-		// another Intoxication with a different _value2 while this is running. Only the original
-		// amount is given back.
+		// The move-speed penalty is saved in _intoxicationVal2, because the data object may be
+		// swapped for another Intoxication with a different _value2 while this is running. Only the
+		// original amount is given back, here or by ExitCC.
 		_charCharacter._myStatsPer._moveSpeedPer -= _intoxicationData._value2;
-		float val2 = _intoxicationData._value2;
+		_intoxicationVal2 = _intoxicationData._value2;
 
 		while(true)
 		{
@@ -623,7 +625,7 @@ public class CharSkillCC : MonoBehaviour
 
 			if(_intoxicationData == null)
 			{
-				_charCharacter._myStatsPer._moveSpeedPer += val2;
+				_charCharacter._myStatsPer._moveSpeedPer += _intoxicationVal2;
 				Color? c = _charCharacter.GetSpineColor();
 				if(c != null)
 				{
@@ -640,7 +642,7 @@ public class CharSkillCC : MonoBehaviour
 					_intoxicationData._sender.ReleasedTargetsCC(_charCharacter, _intoxicationData._type);
 				}
 
-				_charCharacter._myStatsPer._moveSpeedPer += val2;
+				_charCharacter._myStatsPer._moveSpeedPer += _intoxicationVal2;
 				_intoxicationData = null;
 				Color? c = _charCharacter.GetSpineColor();
 				if(c != null)
@@ -694,31 +696,34 @@ public class CharSkillCC : MonoBehaviour
 	}
 
 
+	private PushObject _sedStartObj;
+	private int _buffAttack;
+	private int _buffHp;
 	private IEnumerator<float> Seduction()
 	{
 		GameObject goStartEffect = MNObjectPool.Instance.PopFromPool("FX_Succubus_skill_Damage_Loop");
 		goStartEffect.transform.SetParent(_charCharacter.transform);
 		goStartEffect.transform.localPosition = new Vector3(0f, _charCharacter._hpBarPosY + 0.8f, 0f);
 		goStartEffect.transform.localScale = Vector3.one;
-		PushObject sedStartObj = goStartEffect.GetComponent<PushObject>();
+		_sedStartObj = goStartEffect.GetComponent<PushObject>();
 
-		int buffAttack = 0;
-		int buffHp = 0;
+		_buffAttack = 0;
+		_buffHp = 0;
 		
 		if(_seductionData._value > 0f)
 		{
 			// The attack and hp bonuses are worked out once, as whole numbers, and exactly the
 			// same amounts are taken off at the end. For example, attack 150 with _value 0.2 gives
 			// +30.
-			buffAttack = (int) (_charCharacter._myStats.attack * _seductionData._value);
-			_charCharacter._myStats.attack += buffAttack;
+			_buffAttack = (int) (_charCharacter._myStats.attack * _seductionData._value);
+			_charCharacter._myStats.attack += _buffAttack;
 		}
 
 		if(_seductionData._value2 > 0f)
 		{
-			buffHp = (int) (_charCharacter._beforeHp * _seductionData._value2);
-			_charCharacter._myStats.hp += buffHp;
-			_charCharacter._beforeHp += buffHp;
+			_buffHp = (int) (_charCharacter._beforeHp * _seductionData._value2);
+			_charCharacter._myStats.hp += _buffHp;
+			_charCharacter._beforeHp += _buffHp;
 			_charCharacter.UpdateHp(true);
 		}
 
@@ -748,13 +753,13 @@ public class CharSkillCC : MonoBehaviour
 		
 		if(_seductionData._value > 0f)
 		{
-			_charCharacter._myStats.attack -= buffAttack;
+			_charCharacter._myStats.attack -= _buffAttack;
 		}
 
 		if(_seductionData._value2 > 0f)
 		{
-			_charCharacter._myStats.hp -= buffHp;
-			_charCharacter._beforeHp -= buffHp;
+			_charCharacter._myStats.hp -= _buffHp;
+			_charCharacter._beforeHp -= _buffHp;
 			// Taking the hp bonus away can leave _beforeHp at or below 0, so a death check
 			// follows.
 			_charCharacter.DeathCheck();
@@ -772,7 +777,7 @@ public class CharSkillCC : MonoBehaviour
 		_charCharacter._reservedSeduction = false;
 		_seductionData = null;
 
-		sedStartObj.PushObj();
+		_sedStartObj.PushObj();
 		GameObject goEndEffect = MNObjectPool.Instance.PopFromPool("FX_Succubus_skill_Damage");
 		goEndEffect.transform.SetParent(_charCharacter.transform);
 		goEndEffect.transform.localPosition = new Vector3(0f, _charCharacter._hpBarPosY + 0.5f, 0f);
@@ -1021,6 +1026,11 @@ public class CharSkillCC : MonoBehaviour
 	{
 		Timing.KillCoroutines("Haste" + _charCharacter._rNo + _charCharacter._teamTypeTemp);
 		Timing.KillCoroutines("DotHeal" + _charCharacter._rNo + _charCharacter._teamTypeTemp);
+		if(_hasteData != null)
+		{
+			_charCharacter._myStatsPer._attackSpeed -= _hasteData._value2;
+			_charCharacter._myStatsPer._moveSpeedPer -= _hasteData._value;
+		}
 		_dotHealData = null;
 		_hasteData = null;
 		OffHaste();
@@ -1058,6 +1068,19 @@ public class CharSkillCC : MonoBehaviour
 			if(_slowAttackData != null && _slowAttackData._isPlaying)
 			{
 				_charCharacter._myStatsPer._attackSpeed += _slowAttackData._value;
+			}
+			if(_intoxicationData != null)
+			{
+				_charCharacter._myStatsPer._moveSpeedPer += _intoxicationVal2;
+			}
+			// A charm is undone as when it runs out: bonuses off, effect back, original team.
+			if(_seductionData != null)
+			{
+				_charCharacter._myStats.attack -= _buffAttack;
+				_charCharacter._myStats.hp -= _buffHp;
+				_charCharacter._beforeHp -= _buffHp;
+				_sedStartObj.PushObj();
+				ChangeTeam(_originalTeam);
 			}
 
 			if(_charCharacter._myAnimation != null)
