@@ -102,6 +102,20 @@ public class UnitTests
     }
 
     [Fact]
+    public void SniperHitsItsTargetOnceAShot()
+    {
+        CardData card = Units.Card(eCard.Sniper);
+        card.attackMaxCount = 2;
+        CharSniper sniper = Units.Spawn<CharSniper>(eTeamType.My, 0f, card);
+        CharSpearman target = Units.Dummy(eTeamType.Enemy, 1f);
+        EngineHost.RunFrame(BattleScene.FrameTime);
+
+        Assert.True(Units.RunUntil(() => target._myStats.hp < 1000, 3f));
+        BattleScene.Run(0.1f);
+        Assert.InRange(target._myStats.hp, 895, 905);
+    }
+
+    [Fact]
     public void SniperAimsUpAtAFlyingTargetAndWaitsInDelayWithoutOne()
     {
         CardData card = Units.Card(eCard.Sniper);
@@ -190,7 +204,7 @@ public class UnitTests
         Assert.True(skeleton.BeHit(null, lethal, 0, ""));
         Assert.Equal(eState.Death, skeleton._myState);
         Assert.DoesNotContain(skeleton, MNBattle.instance._myList);
-        Assert.True(Units.RunUntil(() => skeleton._myState == eState.Move, 4f));
+        Assert.True(Units.RunUntil(() => skeleton._myState == eState.Move, 5f));
         Assert.Equal(250, skeleton._myStats.hp);
         Assert.Contains(skeleton, MNBattle.instance._myList);
         Assert.False(skeleton._isDeath);

@@ -59,9 +59,9 @@ public class CharSkeletonWarrior : CharCharacter
 
     public override int Attack(CCData ccData = null, int addDamage = 0, string hitEffectName = "", CCData[] ccDataList = null, float addAttackRange = 0)
     {
-        int hitCount = base.Attack(ccData, addDamage, hitEffectName);
+        int hitCount = base.Attack(ccData, addDamage, hitEffectName, ccDataList, addAttackRange);
         MGSound.instance.playEff("tws_sfx_undead_skeleton_attack");
-        return 0;
+        return hitCount;
     }
 
     public override void Death()
@@ -146,8 +146,9 @@ public class CharSkeletonWarrior : CharCharacter
                 }
             });
 
-            // Puts the time scale back to 1 after the half-speed resurrection and resumes walking.
-            Seq.InsertCallback(_dethTime + _myStats.IptTime + _resurrectionTime, () => 
+            // Puts the time scale back to 1 after the half-speed resurrection (twice the clip's
+            // length) and resumes walking.
+            Seq.InsertCallback(_dethTime + _myStats.IptTime + _resurrectionTime / 0.5f, () => 
             {
                 // Reset
                 _myAnimation.state.TimeScale = 1.0f;

@@ -53,7 +53,7 @@ public class CharSniper : CharCharacter
     }
 
     /// <summary>
-    /// The current target is hit first. Then the whole opposing list is scanned until
+    /// The current target is hit first. Then the rest of the opposing list is scanned until
     /// attackMaxCount hits are reached.
     /// </summary>
     public override int Attack(CCData ccData = null, int addDamage = 0, string hitEffectName = "", CCData[] ccDataList = null,
@@ -83,6 +83,9 @@ public class CharSniper : CharCharacter
         {
             if (hitCount >= _myStats.attackMaxCount)
                 break;
+            // The current target was already hit above.
+            if (targetList[i] == _enemyCheckTarget)
+                continue;
             // After the first hit, the provoking unit is skipped in the scan.
             if (hitCount >= 1 && targetList[i] == _provTarget)
                 continue;
