@@ -215,6 +215,14 @@ public class UnitTests
         Assert.True(skeleton.BeHit(null, lethal, 0, ""));
         Assert.True(skeleton._isDeath);
         Assert.False(MNBattle.instance._isGameEnd);
+
+        CharSkeletonWarrior rising = Units.Spawn<CharSkeletonWarrior>(eTeamType.My, 0f, card);
+        EngineHost.RunFrame(BattleScene.FrameTime);
+        rising.BeHit(null, lethal, 0, "");
+        Assert.True(Units.RunUntil(() => MNBattle.instance._myList.Contains(rising), 5f));
+        Assert.True(rising.BeHit(null, lethal, 0, ""));
+        BattleScene.Run(5f);
+        Assert.Equal(eState.Death, rising._myState);
     }
 
     [Fact]

@@ -147,12 +147,13 @@ public class CharSkeletonWarrior : CharCharacter
             });
 
             // Puts the time scale back to 1 after the half-speed resurrection (twice the clip's
-            // length) and resumes walking.
+            // length) and resumes walking, unless it was killed again while rising.
             Seq.InsertCallback(_dethTime + _myStats.IptTime + _resurrectionTime / 0.5f, () => 
             {
                 // Reset
                 _myAnimation.state.TimeScale = 1.0f;
-                SetAnimation(eState.Move);
+                if (_isDeath == false)
+                    SetAnimation(eState.Move);
             });
         }
     }
