@@ -260,7 +260,7 @@ public class CharCharacter : CharEntity
     /// </summary>
     public virtual int Attack(CCData ccData = null, int addDamage = 0, string hitEffectName = "", CCData[] ccDataList = null, float addAttackRange = 0)
     {
-        int provoked = ProvokAttack(ccData, addDamage, hitEffectName, ccDataList, addAttackRange);
+        int provoked = ProvokeAttack(ccData, addDamage, hitEffectName, ccDataList, addAttackRange);
         int hitCount = provoked;
 
         List<CharCharacter> targetList = GetTargetList();
@@ -280,7 +280,7 @@ public class CharCharacter : CharEntity
         return hitCount;
     }
 
-    public int ProvokAttack(CCData ccData = null, int addDamage = 0, string hitEffectName = "", CCData[] ccDataList = null, float addAttackRange = 0)
+    public int ProvokeAttack(CCData ccData = null, int addDamage = 0, string hitEffectName = "", CCData[] ccDataList = null, float addAttackRange = 0)
     {
         if (!HitTest(_provTarget, GetAttackRange() + addAttackRange, false, eTeamType.None, true))
             return 0;

@@ -18,7 +18,7 @@ public class CharSkeletonWarrior : CharCharacter
     private readonly int _resurrectionMergeLevel = 3;
     private readonly float _resurrectionHP = 100.0f;
     private readonly int _resurrectionCountMax = 1;
-    private float _dethTime;
+    private float _deathTime;
     private float _resurrectionTime;
 
     public override void Init()
@@ -35,7 +35,7 @@ public class CharSkeletonWarrior : CharCharacter
         Spine.Animation deathAni = _myAnimation.skeleton.Data.FindAnimation("Death");
         if (deathAni != null)
         {
-            _dethTime = deathAni.Duration;
+            _deathTime = deathAni.Duration;
             ExposedList<Timeline> syncopeTimeLine = new ExposedList<Timeline>();
             ExposedList<Timeline> resurrectionTimeLine = new ExposedList<Timeline>();
             // Copies 19 timelines (indices 28 through 46 inclusive) from "Death". Both new clips
@@ -48,7 +48,7 @@ public class CharSkeletonWarrior : CharCharacter
 
             resurrectionTimeLine.Reverse();
 
-            // Both clips take the full "Death" duration, so _resurrectionTime equals _dethTime.
+            // Both clips take the full "Death" duration, so _resurrectionTime equals _deathTime.
             _syncopeAni = new Spine.Animation("Syncope", syncopeTimeLine, deathAni.Duration);
             _resurrectionAni = new Spine.Animation("Resurrection", resurrectionTimeLine, deathAni.Duration);
             _resurrectionTime = _resurrectionAni.Duration;
@@ -121,7 +121,7 @@ public class CharSkeletonWarrior : CharCharacter
             Sequence Seq = DOTween.Sequence();
             // Fires after the syncope clip plus IptTime. HP is restored to floor(_beforeHp * 100 *
             // 0.01), which is the full _beforeHp (250 stays 250).
-            Seq.InsertCallback(_dethTime + _myStats.IptTime, () =>
+            Seq.InsertCallback(_deathTime + _myStats.IptTime, () =>
             {
                 if (_myAnimation != null)
                 {
@@ -148,7 +148,7 @@ public class CharSkeletonWarrior : CharCharacter
 
             // Puts the time scale back to 1 after the half-speed resurrection (twice the clip's
             // length) and resumes walking, unless it was killed again while rising.
-            Seq.InsertCallback(_dethTime + _myStats.IptTime + _resurrectionTime / 0.5f, () => 
+            Seq.InsertCallback(_deathTime + _myStats.IptTime + _resurrectionTime / 0.5f, () => 
             {
                 // Reset
                 _myAnimation.state.TimeScale = 1.0f;

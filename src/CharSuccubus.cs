@@ -19,11 +19,11 @@ public class CharSuccubus : CharCharacter
     [SerializeField] private Transform _skillEndPos;
 
     private int _bleedSkillMergeLevel = 2;
-	private int _addtiveAbilityMergeLevel = 3;
+	private int _additiveAbilityMergeLevel = 3;
 
     private bool _readyToUseSeduction = true;
 
-    private CharCharacter _reservedSeductionTargets;
+    private CharCharacter _reservedSeductionTarget;
 
     public override void Init ()
     {
@@ -39,7 +39,7 @@ public class CharSuccubus : CharCharacter
         // This is a fixed amount taken from attack at Init. For example, 200 * 15 * 0.01 = 30.
         _bleedDamage = _myStats.attack * _myStats.Mg2AyV * 0.01f;
 
-        if(_myStats.star >= _addtiveAbilityMergeLevel)
+        if(_myStats.star >= _additiveAbilityMergeLevel)
         {
             _seducedEnemyAdditiveAttackRatio = _myStats.Mg3AyV * 0.01f;
             _seducedEnemyAdditiveHpRatio = (_myStats.Mg3AyV + (_myStats.LvAy2V * _myStats.UserAbilLv2)) * 0.01f;
@@ -111,7 +111,7 @@ public class CharSuccubus : CharCharacter
             if (IsAbleToSeduceTarget(targetList[i]) && !targetList[i]._reservedSeduction && HitTest(targetList[i], _myStats.IptZone))
             {
                 targetList[i]._reservedSeduction = true;
-                _reservedSeductionTargets = targetList[i];
+                _reservedSeductionTarget = targetList[i];
 
                 if (targetList[i]._myStats.summonPos == eSummonPos.Ground)
                     SetAnimation(eState.Skill01);
@@ -167,7 +167,7 @@ public class CharSuccubus : CharCharacter
             MGSound.instance.playEff("tws_sfx_undead_succubus_casting");
             _readyToUseSeduction = false;
         }
-        _reservedSeductionTargets = null;
+        _reservedSeductionTarget = null;
     }
 
     /// <summary>
@@ -244,10 +244,10 @@ public class CharSuccubus : CharCharacter
     {
         base.Death();
 
-        if (null != _reservedSeductionTargets)
+        if (null != _reservedSeductionTarget)
         {
-            _reservedSeductionTargets._reservedSeduction = false;
-            _reservedSeductionTargets = null;
+            _reservedSeductionTarget._reservedSeduction = false;
+            _reservedSeductionTarget = null;
         }
     }
 
@@ -256,10 +256,10 @@ public class CharSuccubus : CharCharacter
     /// </summary>
     public override void BeHitCC(CCData ccData)
     {
-        if (ccData._type == eCCType.Pig && null != _reservedSeductionTargets)
+        if (ccData._type == eCCType.Pig && null != _reservedSeductionTarget)
         {
-            _reservedSeductionTargets._reservedSeduction = false;
-            _reservedSeductionTargets = null;
+            _reservedSeductionTarget._reservedSeduction = false;
+            _reservedSeductionTarget = null;
         }
     }
 

@@ -185,7 +185,7 @@ public class CharTaurenSlayer : CharCharacter
             _moveSpeedValue = 0.0f;
             MGSound.instance.playEff("tws_sfx_orc_tauren_attack_01");
             // Hits from the provoke attack count toward attackMaxCount.
-            int hitCount = ProvokAttack();
+            int hitCount = ProvokeAttack();
 
             CharCharacter target = null;
             // 적 피격
