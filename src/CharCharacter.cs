@@ -373,7 +373,7 @@ public class CharCharacter : CharEntity
     {
         int changeDamage = additiveDamage;
         if (bCritical)
-            changeDamage += (int)(_myStats.attack * ((float)_myStats.criticalDamage * 0.01f));
+            changeDamage += (int)(_myStats.attack * (_myStats.criticalDamage * 0.01f));
         else
             changeDamage += (int)(_myStats.attack + _myStats.attack * Random.Range(-0.05f, 0.05f));
 

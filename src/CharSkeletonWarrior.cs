@@ -128,7 +128,7 @@ public class CharSkeletonWarrior : CharCharacter
                     _myAnimation.state.TimeScale = 0.5f;
                     _myAnimation.state.SetEmptyAnimation(0, 0.0f);
                     _myAnimation.state.SetAnimation(0, "Resurrection", false);
-                    _myStats.hp = Mathf.FloorToInt(_beforeHp * ((float)_resurrectionHP * 0.01f));
+                    _myStats.hp = Mathf.FloorToInt(_beforeHp * (_resurrectionHP * 0.01f));
                     SetAnimation(eState.Idle);
                     _hpBar.gameObject.SetActive(true);
                     UpdateHp(true);

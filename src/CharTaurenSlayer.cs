@@ -296,7 +296,7 @@ public class CharTaurenSlayer : CharCharacter
         }
         else
         {
-            changeDamage += (int)(_myStats.attack * ((float)_myStats.criticalDamage * 0.01f + _additiveCriticalDamageRatio));
+            changeDamage += (int)(_myStats.attack * (_myStats.criticalDamage * 0.01f + _additiveCriticalDamageRatio));
         }
 
         return (int)(changeDamage / target._myStatsPer._defencePer);

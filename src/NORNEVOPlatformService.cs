@@ -24,7 +24,7 @@ public class NORNEVOPlatformService : MonoBehaviour
                     // HideAndDontSave keeps the created object out of the hierarchy, unsaved, and
                     // alive across scene loads.
                     gobj.hideFlags = HideFlags.HideAndDontSave;
-                    _instance = gobj.AddComponent<NORNEVOPlatformService>() as NORNEVOPlatformService;
+                    _instance = gobj.AddComponent<NORNEVOPlatformService>();
                 }
             }
             return _instance;
